@@ -35,6 +35,69 @@ public class JobTests : IDisposable
     }
 
     [Fact]
+    public void BrowserListsFoldersAndMediaAndReplacesThemOnAClick()
+    {
+        Write("/.hidden/a.mp4"); Write("/notes.txt"); Write("/clip.mp4"); Write("/pic.png"); Write("/videos/movie.avi");
+        Host host = new Host(data);
+        Assert.Equal(new[] { "----->clip.mp4", "----->pic.png", "/", "360images", "360videos", "videos", "vrexperiences" }, List(host, "FileBox"));
+        host.Do("click videos");
+        Assert.Equal(new[] { "----->movie.avi", "/" }, List(host, "FileBox"));
+        host.Do("click /");
+        Assert.Equal(7, List(host, "FileBox").Length);
+    }
+
+    [Fact]
+    public void MovieClickedInTheBrowserPlaysAndHidesThePanel()
+    {
+        Write("/clip.mp4");
+        Host host = new Host(data);
+        host.Do("click ----->clip.mp4");
+        Assert.Equal("playing file://" + data + "/clip.mp4, texture none", Line(host, "VideoManager"));
+        Assert.Contains("panel: hidden, pointer: hidden", host.State());
+    }
+
+    [Fact]
+    public void PictureClickedInTheBrowserPausesThePlayerAndShowsOnTheVideoSphere()
+    {
+        Write("/clip.mp4"); Write("/pic.png", Png4x2);
+        Host host = new Host(data);
+        host.Do("click ----->clip.mp4");
+        host.Do("key");
+        host.Do("click ----->pic.png");
+        Assert.Equal("paused file://" + data + "/clip.mp4, texture 4x2", Line(host, "VideoManager"));
+        Assert.Contains("panel: hidden", host.State());
+    }
+
+    [Theory]
+    [InlineData("GotoCinema", "videos", "MovieList")]
+    [InlineData("Goto360", "360videos", "RoundMovieList")]
+    public void MovieListShowsAtMostSixMoviesAndPlaysAClickedOne(string button, string folder, string list)
+    {
+        foreach (string name in new[] { "a.mp4", "b.mov", "c.avi", "d.mp4", "e.mp4", "f.mp4", "g.mp4", "h.txt" }) Write("/" + folder + "/" + name);
+        Host host = new Host(data);
+        host.Do("MovieControl." + button);
+        string[] movies = List(host, list);
+        Assert.Equal(6, movies.Length);
+        Assert.DoesNotContain("h.txt", movies);
+        host.Do("click " + movies[0]);
+        Assert.Equal("playing file://" + data + "/" + folder + "/" + movies[0] + ", texture none", Line(host, "VideoManager"));
+    }
+
+    [Fact]
+    public void PictureListShowsAtMostSevenPngsAndPutsAClickedOneOnTheImageSphere()
+    {
+        for (int i = 0; i < 8; i++) Write("/360images/" + i + ".png", Png4x2);
+        Write("/360images/photo.jpg", Jpeg3x5);
+        Host host = new Host(data);
+        host.Do("MovieControl.Goto360Images");
+        string[] pictures = List(host, "RoundImageList");
+        Assert.Equal(7, pictures.Length);
+        Assert.All(pictures, p => Assert.EndsWith(".png", p));
+        host.Do("click " + pictures[0]);
+        Assert.Equal("texture 4x2", Line(host, "ImageSphere"));
+    }
+
+    [Fact]
     public void StreamPlaysTheTypedUrlInPlaceInTheCinemaOrInTheDome()
     {
         Host host = new Host(data);
@@ -105,6 +168,18 @@ public class JobTests : IDisposable
         host.Do("MovieControl.ResetDisplay");
         Assert.Equal("yaw 290", Line(host, "CardboardMain"));
         Assert.Equal("yaw 0", Line(host, "Head"));
+    }
+
+    [Fact]
+    public void ImageBrowserGoesFromTheRootIntoFoldersAndShowsAJpgOnTheImageSphere()
+    {
+        Write("/.hidden/a.jpg"); Write("/pic.png"); Write("/photo.jpg", Jpeg3x5);
+        Host host = new Host(data);
+        host.Do("MovieControl.Goto360Images");
+        foreach (string folder in data.Split('/', StringSplitOptions.RemoveEmptyEntries)) host.Do("click " + folder);
+        Assert.Equal(new[] { "----->photo.jpg", "360images", "360videos", "videos", "vrexperiences" }, List(host, "FileBox"));
+        host.Do("click ----->photo.jpg");
+        Assert.Equal("texture 3x5", Line(host, "ImageSphere"));
     }
 
     [Fact]
