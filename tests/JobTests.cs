@@ -171,6 +171,26 @@ public class JobTests : IDisposable
     }
 
     [Fact]
+    public void DownloadSavesWhatTheServerHasKeepsExistingFilesAndReportsProgress()
+    {
+        string[] files = { "360Images/sample1.png", "360Images/sample2.png", "360Images/sample3.png", "360Images/sample4.png", "360Images/sample5.png",
+            "360videos/Apartment_tour.zip", "360videos/kolor-fighter-aircraft-full-hd.zip", "videos/Big_Buck_Bunny.zip", "videos/sintel_trailer.zip" };
+        string served = data + "/server";
+        foreach (string file in files) { Directory.CreateDirectory(Path.GetDirectoryName(served + "/files/" + file)); File.WriteAllText(served + "/files/" + file, file); }
+        File.WriteAllText(Directory.CreateDirectory(data + "/videos").FullName + "/Big_Buck_Bunny.mp4", "mine");
+        using var server = SampleServer.Start(served, 0);
+        HttpClient.DefaultProxy = new WebProxy(server.Urls.First());
+        Host host = new Host(data);
+        host.Do("GeneralScript.DownloadFiles");
+        foreach (string file in files.Where(f => !f.Contains("Bunny")))
+            Assert.Equal(file, File.ReadAllText(data + "/" + file.Replace("Images", "images").Replace(".zip", ".mp4")));
+        Assert.Equal("mine", File.ReadAllText(data + "/videos/Big_Buck_Bunny.mp4"));
+        Assert.False(File.Exists(data + "/360images/sample6.png"));
+        Assert.Equal("Download Samples Complete! ", Line(host, "ResponseMessage"));
+        Assert.Contains(Line(host, "ProgressSlider"), new[] { "9/10", "10/10" });
+    }
+
+    [Fact]
     public void ImageBrowserGoesFromTheRootIntoFoldersAndShowsAJpgOnTheImageSphere()
     {
         Write("/.hidden/a.jpg"); Write("/pic.png"); Write("/photo.jpg", Jpeg3x5);
