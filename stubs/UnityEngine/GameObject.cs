@@ -15,9 +15,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Transform transform = ((GameObject)obj).transform;
-            if (transform.parent == null) GameObject.sceneRoots.Remove(transform.gameObject);
-            else transform.parent.children.Remove(transform);
+            ((GameObject)obj).transform.Detach();
         }
 
         public static T[] FindObjectsOfType<T>() where T : Component
@@ -55,7 +53,11 @@ namespace UnityEngine
 
         internal Component AddComponent(System.Type type)
         {
-            Component component = (Component)System.Activator.CreateInstance(type);
+            return Attach((Component)System.Activator.CreateInstance(type));
+        }
+
+        Component Attach(Component component)
+        {
             component.gameObject = this;
             components.Add(component);
             return component;
@@ -90,12 +92,7 @@ namespace UnityEngine
         internal GameObject Clone(Transform parent)
         {
             GameObject copy = new GameObject(name) { tag = tag, active = active };
-            foreach (Component component in components.Where(c => !(c is Transform)))
-            {
-                Component c = component.Copy();
-                c.gameObject = copy;
-                copy.components.Add(c);
-            }
+            foreach (Component component in components.Where(c => !(c is Transform))) copy.Attach(component.Copy());
             if (parent != null) copy.transform.SetParent(parent);
             foreach (Transform child in transform) child.gameObject.Clone(copy.transform);
             return copy;
@@ -140,10 +137,16 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent)
         {
-            if (parent == null) GameObject.sceneRoots.Remove(gameObject);
-            else parent.children.Remove(this);
+            Detach();
             parent = newParent;
             parent.children.Add(this);
+        }
+
+        // Takes the object out of the scene's roots or out of its parent's children.
+        internal void Detach()
+        {
+            if (parent == null) GameObject.sceneRoots.Remove(gameObject);
+            else parent.children.Remove(this);
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle)
