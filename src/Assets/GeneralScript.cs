@@ -87,7 +87,7 @@ public class GeneralScript : MonoBehaviour
                 yield return null;
             }
 
-            if (((int)www.size) > 0)
+            if (www.size > 0)
             {
                 File.WriteAllBytes(fullPath, www.bytes);
 
