@@ -322,11 +322,11 @@ public class MovieControl : MonoBehaviour
 
     public void LoadImageToSphere(string filepath)
     {
-        GameObject VideoSphere = GameObject.Find("ImageSphere");
+        GameObject ImageSphere = GameObject.Find("ImageSphere");
         Texture2D tex = LoadPNG(filepath);
         if (tex != null)
         {
-            VideoSphere.GetComponent<Renderer>().material.mainTexture = tex;
+            ImageSphere.GetComponent<Renderer>().material.mainTexture = tex;
         }
     }
 
