@@ -7,14 +7,14 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job driven through the example's scenes, as a user types the commands.
-public class JobTests : IDisposable
+// Each use of the viewer driven through the example's scenes, as a user types the commands.
+public class ViewerTests : IDisposable
 {
     const string Png4x2 = "iVBORw0KGgoAAAANSUhEUgAAAAQAAAACCAIAAADwyuo0AAAAEElEQVR42mP4z8AARwzIHABvqgf5aN2vpwAAAABJRU5ErkJggg==";
     const string Jpeg3x5 = "/9j/4AAQSkZJRgABAQAAAQABAAD/2wBDABALDA4MChAODQ4SERATGCgaGBYWGDEjJR0oOjM9PDkzODdASFxOQERXRTc4UG1RV19iZ2hnPk1xeXBkeFxlZ2P/wAALCAAFAAMBAREA/8QAFAABAAAAAAAAAAAAAAAAAAAABP/EABQQAQAAAAAAAAAAAAAAAAAAAAD/2gAIAQEAAD8AG//Z";
     readonly string data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
-    public JobTests() { Directory.CreateDirectory(data); }
+    public ViewerTests() { Directory.CreateDirectory(data); }
 
     public void Dispose() { Directory.Delete(data, true); }
 
